@@ -1,0 +1,2 @@
+<%@ Page %>
+<a href="DongBoDuLieu.aspx">Đồng bộ dữ liệu</a>
