@@ -65,6 +65,7 @@ public partial class DongBoDuLieu : BasePage
             int id = bean.Id;
             if (id == 0)
             {
+                bean.Id = ut.getInt(dr["ID"]);
                 id = LoaiCauHoiModel.Instance.InsertLoaiCauHoi(bean);
             }
             else
@@ -98,6 +99,7 @@ public partial class DongBoDuLieu : BasePage
                 int qId = cBean.Id;
                 if (qId == 0)
                 {
+                    cBean.Id = ut.getInt(rCH["ID"]);
                     qId = CauHoiModel.Instance.InsertCauHoi(cBean);
                     
                 }
@@ -124,6 +126,7 @@ public partial class DongBoDuLieu : BasePage
                     tBean.NoiDungTraLoi = ut.getString(rTL["NoiDungTraLoi"]);
                     if (tBean.Id == 0)
                     {
+                        tBean.Id = ut.getInt(rTL["ID"]);
                         TraLoiModel.Instance.InsertTraLoi(tBean);
                     }
                     else

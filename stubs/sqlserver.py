@@ -44,7 +44,7 @@ class Handler(socketserver.StreamRequestHandler):
         start, length = struct.unpack_from('<HH', data, 68)
         self.db = sqlite3.connect(sys.argv[1] + '/' + data[start:start + 2 * length].decode('utf-16le') + '.db', isolation_level=None)
         if not self.db.execute('SELECT * FROM sqlite_master').fetchall():
-            self.db.executescript(open('src/App_Data/schema.sql').read().replace('int IDENTITY(1,1)', 'INTEGER'))
+            self.db.executescript(open('src/App_Data/schema.sql').read().replace('int IDENTITY', 'INTEGER'))
         self.send(b'\xad\x0a\0\x01\x74\0\0\x04\0\0\0\0\0\xe3\x08\0\x07\x05' + COLLATION + b'\0\xfd' + bytes(12))
 
     def message1(self, data):
@@ -59,7 +59,7 @@ class Handler(socketserver.StreamRequestHandler):
             self.wfile.write(struct.pack('>BBHI', 4, i + 4000 >= len(data), len(data[i:i + 4000]) + 8, 1) + data[i:i + 4000])
 
     def execute(self, text, params):
-        reply, statements = b'', text.replace('SCOPE_IDENTITY', 'last_insert_rowid').split(';')
+        reply, statements = b'', re.sub(r'SET IDENTITY_INSERT \w+ \w+', '', text).split(';')
         for i, statement in enumerate(statements):
             cursor = self.db.execute(statement, params)
             rows = cursor.fetchall()

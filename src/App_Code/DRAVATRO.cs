@@ -65,13 +65,13 @@ namespace DRAVATRO.Model
     {
         public static readonly T Instance = new T();
 
-        protected int Insert(object bean) => Luu(bean, "INSERT INTO {0} ({1}) VALUES (@{2}); SELECT SCOPE_IDENTITY()");
+        protected int Insert(object bean) => Luu(bean, "SET IDENTITY_INSERT {0} ON; INSERT INTO {0} ({1}) VALUES (@{2}); SET IDENTITY_INSERT {0} OFF; SELECT @Id");
         protected void Update(object bean) => Luu(bean, "UPDATE {0} SET {3} WHERE ID=@Id");
 
         private static int Luu(object bean, string format)
         {
-            string[] cot = bean.GetType().GetFields().Select(f => f.Name).Where(c => c != "Id").ToArray();
-            return new Utils().fGetID_sql(string.Format(format, "tbl" + typeof(T).Name.Replace("Model", ""), string.Join(",", cot), string.Join(",@", cot), string.Join(",", cot.Select(c => c + "=@" + c))), bean.GetType().GetFields().Select(f => new SqlParameter("@" + f.Name, f.GetValue(bean))).ToArray());
+            string[] cot = bean.GetType().GetFields().Select(f => f.Name).ToArray();
+            return new Utils().fGetID_sql(string.Format(format, "tbl" + typeof(T).Name.Replace("Model", ""), string.Join(",", cot), string.Join(",@", cot), string.Join(",", cot.Where(c => c != "Id").Select(c => c + "=@" + c))), bean.GetType().GetFields().Select(f => new SqlParameter("@" + f.Name, f.GetValue(bean))).ToArray());
         }
     }
 
